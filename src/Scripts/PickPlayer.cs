@@ -194,10 +194,17 @@ public class PickPlayer : MonoBehaviour {
 			Debug.Log( "Online Enabled" );
 			
 			GameObject.Find( "Main Camera" ).AddComponent<InputWrapper>();
+			
+			LoadOnlineIDs();
+			UpdateOnlineIDs();
 		}
 	}
 	
 	public void UpdateOnlineIDs() {
+		// Show the IDs of the players who are connected
+		for( int i = 0; i < onlineIds.Count; i++ ) {
+			onlineIds[i].renderer.enabled = i < Globals.connectedPlayers.Count && Globals.connectedPlayers[i] != -1;
+		}
 	}
 	
 	private void LoadOnlineIDs() {
@@ -315,7 +322,7 @@ public class PickPlayer : MonoBehaviour {
 				}
 			}
 			
-			if( !jumpPressed[i] && InputWrapper.GetAxis( MenuGlobals.jumpAxis[inputI], out online ) != 0.0f ) {
+			if( !jumpPressed[i] && InputWrapper.GetAxis( MenuGlobals.jumpAxis[inputI], ref online ) != 0.0f ) {
 				// Send it
 				if( Globals.onlineEnabled && online == false ) {
 					// Send jump to server
@@ -411,7 +418,7 @@ public class PickPlayer : MonoBehaviour {
 			
 				online = false;
 				
-				if( InputWrapper.GetAxis( MenuGlobals.jumpAxis[i], out online ) == 0.0f ) {
+				if( InputWrapper.GetAxis( MenuGlobals.jumpAxis[i], ref online ) == 0.0f ) {
 					if( Globals.onlineEnabled ) {
 						if( inputI == 0 ) {
 							if( !online ) {
@@ -458,7 +465,7 @@ public class PickPlayer : MonoBehaviour {
 			
 				online = false;
 				
-				if( Utility.GetMenuHorizontalAxis( MenuGlobals.moveAxis[ i ], out online ) > 0.0f ) {
+				if( Utility.GetMenuHorizontalAxis( MenuGlobals.moveAxis[ i ], ref online ) > 0.0f ) {
 					Utility.PlaySFX( cursorAudio );
 
 					if( Globals.onlineEnabled ) {
@@ -510,7 +517,7 @@ public class PickPlayer : MonoBehaviour {
 					
 					i = inputI;
 				}
-				else if( Utility.GetMenuHorizontalAxis( MenuGlobals.moveAxis[ i ], out online ) < 0.0f ) {
+				else if( Utility.GetMenuHorizontalAxis( MenuGlobals.moveAxis[ i ], ref online ) < 0.0f ) {
 					Utility.PlaySFX( cursorAudio );
 
 					if( Globals.onlineEnabled ) {
@@ -568,7 +575,7 @@ public class PickPlayer : MonoBehaviour {
 			
 				online = false;
 				
-				if( Utility.GetMenuHorizontalAxis( MenuGlobals.moveAxis[ i ], out online ) == 0.0f ) {
+				if( Utility.GetMenuHorizontalAxis( MenuGlobals.moveAxis[ i ], ref online ) == 0.0f ) {
 					if( Globals.onlineEnabled ) {
 						if( inputI == 0 ) {
 							if( !online ) {
@@ -607,7 +614,7 @@ public class PickPlayer : MonoBehaviour {
 			
 			online = false;
 			
-			if( !vertPressed[i] && !charSelected[i] && !backSelected[i] && InputWrapper.GetAxis( MenuGlobals.vertMoveAxis[inputI], out online ) != 0.0f ) {
+			if( !vertPressed[i] && !charSelected[i] && !backSelected[i] && InputWrapper.GetAxis( MenuGlobals.vertMoveAxis[inputI], ref online ) != 0.0f ) {
 				if( Globals.onlineEnabled ) {
 					if( inputI == 0 ) {
 						if( !online ) {
@@ -631,7 +638,7 @@ public class PickPlayer : MonoBehaviour {
 			
 				online = false;
 				
-				if( InputWrapper.GetAxis( MenuGlobals.vertMoveAxis[ i ], out online ) > 0 ) {
+				if( InputWrapper.GetAxis( MenuGlobals.vertMoveAxis[ i ], ref online ) > 0 ) {
 					if( Globals.onlineEnabled ) {
 						if( inputI == 0 ) {
 							if( !online ) {
@@ -720,7 +727,7 @@ public class PickPlayer : MonoBehaviour {
 			
 				online = false;
 				
-				if( InputWrapper.GetAxis( MenuGlobals.vertMoveAxis[ i ], out online ) == 0.0f ) {
+				if( InputWrapper.GetAxis( MenuGlobals.vertMoveAxis[ i ], ref online ) == 0.0f ) {
 					if( Globals.onlineEnabled ) {
 						if( inputI == 0 ) {
 							if( !online ) {

@@ -79,6 +79,13 @@ public class Globals : MonoBehaviour
 	public static Socket sock;
 	public static bool runThread;
 	public static bool onlineEnabled = false;
+	public static string serverAddress = "192.168.1.11";
+	public static int serverPort = 15555;
+
+	public enum multPlayerModeTypeEnum
+	{
+		quickplay = 1,
+	}
 	
 	public static string p1JumpAxis = "Jump1";
 	public static string p1MoveAxis = "Horizontal1";

@@ -60,7 +60,7 @@ public class MultiPlayerCommon : MonoBehaviour
 	public static void CreateSocket()
 	{
 		Globals.sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-		IPEndPoint ipep = new IPEndPoint(IPAddress.Parse("192.168.1.11"), 15555);
+		IPEndPoint ipep = new IPEndPoint(IPAddress.Parse(Globals.serverAddress), Globals.serverPort);
 		try
 		{
 			Globals.sock.Connect(ipep);

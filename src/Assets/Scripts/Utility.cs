@@ -189,7 +189,7 @@ public class Utility : MonoBehaviour {
 		return ret;
 	}
 
-	public static void PlaySFX(AudioSource sound, float mod)
+	public static void PlaySFX(AudioSource sound, float mod = 1.0f)
 	{
 		sound.volume = Globals.sfxVolume / 100.0f * 0.3f * mod;
 		sound.Play();

@@ -55,7 +55,7 @@ public class HighlighSelected : MonoBehaviour
 				go3.transform.localScale *= highlightSize;
 				go3.transform.position += new Vector3(0, 0, 0.001f);
 				((go3.transform.GetChild(0)).renderer.material.shader) = Shader.Find("Resources/Shaders/Silhouette");
-				((go3.transform.GetChild(0)).renderer.material.SetColor("_Color", Color.red));
+				(go3.transform.GetChild(0)).renderer.material.SetColor("_Color", Color.red);
 			}
 			else if (selectedCharCount[i] == 0)
 			{

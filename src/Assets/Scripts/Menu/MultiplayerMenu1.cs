@@ -65,9 +65,9 @@ public class MultiplayerMenu1 : MonoBehaviour
 	
 	void UpdateSelectedMenuItem()
 	{
-		bool useMouse;
-		float hDir = InputWrapper.GetAxis(MenuGlobals.vertMoveAxis[0], out useMouse);
-		float hDir2 = InputWrapper.GetAxis(MenuGlobals.moveAxis[0], out useMouse);
+		bool useMouse = false;
+		float hDir = InputWrapper.GetAxis(MenuGlobals.vertMoveAxis[0], ref useMouse);
+		float hDir2 = InputWrapper.GetAxis(MenuGlobals.moveAxis[0], ref useMouse);
 		
 		if (Mathf.Abs(hDir2) > Mathf.Abs(hDir))
 		{
@@ -110,7 +110,7 @@ public class MultiplayerMenu1 : MonoBehaviour
 			pressedV = false;
 		}		
 		
-		if (	InputWrapper.GetAxis(MenuGlobals.jumpAxis[0], out useMouse) != 0.0f)
+		if (	InputWrapper.GetAxis(MenuGlobals.jumpAxis[0], ref useMouse) != 0.0f)
 		{
 			Utility.PlaySFX(confirmAudio, 1.0f);
 			

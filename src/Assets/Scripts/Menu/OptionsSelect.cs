@@ -126,8 +126,8 @@ public class OptionsSelect : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		bool		useMouse;
-		float 		inAxisValue = Utility.GetMenuHorizontalAxis(MenuGlobals.moveAxis[0], out useMouse);
+		bool		useMouse = false;
+		float 		inAxisValue = Utility.GetMenuHorizontalAxis(MenuGlobals.moveAxis[0], ref useMouse);
 	
 		if (selectedIndex < textBGs.Count)
 		{
@@ -212,8 +212,8 @@ public class OptionsSelect : MonoBehaviour
 	
 	void UpdateSelectedMenuItem(float hDir)
 	{
-		bool	useMouse;
-		float vDir = InputWrapper.GetAxis(MenuGlobals.vertMoveAxis[0], out useMouse);
+		bool	useMouse = false;
+		float vDir = InputWrapper.GetAxis(MenuGlobals.vertMoveAxis[0], ref useMouse);
 		
 		if (Mathf.Abs(hDir) > Mathf.Abs(vDir))
 		{
@@ -258,7 +258,7 @@ public class OptionsSelect : MonoBehaviour
 			pressedV = false;
 		}
 		
-		if (	InputWrapper.GetAxis(MenuGlobals.jumpAxis[0], out useMouse) != 0.0f)
+		if (	InputWrapper.GetAxis(MenuGlobals.jumpAxis[0], ref useMouse) != 0.0f)
 		{
 			GameObject select = ((GameObject)menus[selectedIndex]);
 			if (select.name == "BackSelect")

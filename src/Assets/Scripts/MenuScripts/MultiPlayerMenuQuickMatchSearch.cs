@@ -102,7 +102,7 @@ public class MultiPlayerMenuQuickMatchSearch : MonoBehaviour
 					else
 						SpawnText("Failed to connect.");
 			}
-			else if (Globals.sock != null && Globals.sock.Connected)
+			else if (textObj == null && Globals.sock != null && Globals.sock.Connected)
 			{
 				textTimer = Time.time;
 				SpawnText("Searching");

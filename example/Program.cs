@@ -1,0 +1,48 @@
+// Plays Unity's part for one local survival match between two AI players: registers the assets, loads the
+// arena level by name, runs frames of 1/60 s until the game shows its winner, and prints the result.
+using System;
+using UnityEngine;
+
+public static class Program
+{
+	const float FrameTime = 1f / 60f;
+	const float TimeLimit = 600f;
+
+	public static int Main(string[] args)
+	{
+		Host.Reset();
+		Host.LogToStandardError = Array.IndexOf(args, "--log") >= 0;
+		ArenaScene.RegisterAssets();
+		Host.LevelBuilder = (index, name) => ArenaScene.Build();
+
+		// as the menus leave them for two AI players in a survival match
+		Globals.ArenaMode = Globals.ArenaModeEnum.SURVIVAL;
+		Globals.stockCount = 3;
+		Globals.playerCount = 0;
+		Globals.aiCount = 2;
+		Globals.characters.Clear();
+		Globals.characters.AddRange(new[] { "Stomper1", "Stomper4" });
+		Globals.isAI.Clear();
+		Globals.isAI.AddRange(new[] { true, true });
+		MenuGlobals.Initialize();
+		Application.LoadLevel(Globals.LevelNames[0]);
+
+		GameObject victory = null;
+		while (victory == null && Time.realtimeSinceStartup < TimeLimit)
+		{
+			Host.RunFrame(FrameTime);
+			victory = GameObject.Find("VictoryText");
+		}
+		if (victory == null)
+		{
+			Console.WriteLine("No winner after " + TimeLimit + " s.");
+			return 1;
+		}
+
+		Console.WriteLine(victory.GetComponent<TextMesh>().text + " (" + Application.loadedLevelName + ", after " + Time.realtimeSinceStartup.ToString("0.0") + " s)");
+		foreach (GameObject player in Globals.allPlayers)
+			Console.WriteLine("Player " + player.GetComponent<InputHandler>().playerNumber + " (" + player.GetComponent<PlayerData>().charName + "): "
+				+ player.GetComponent<PlayerData>().lives + " lives left");
+		return 0;
+	}
+}
