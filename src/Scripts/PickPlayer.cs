@@ -202,7 +202,7 @@ public class PickPlayer : MonoBehaviour {
 	
 	public void UpdateOnlineIDs() {
 		// Show the IDs of the players who are connected
-		for( int i = 0; i < onlineIds.Count; i++ ) {
+		for( int i = 0; onlineIds != null && i < onlineIds.Count; i++ ) {
 			onlineIds[i].renderer.enabled = i < Globals.connectedPlayers.Count && Globals.connectedPlayers[i] != -1;
 		}
 	}
