@@ -46,6 +46,33 @@ public static class ArenaScene
 		Host.Register("Prefabs/Menu/Arena/MenuItem", menuItem);
 	}
 
+	// Leaves Globals as the menus would for a local match of these players (true: an AI; players first, then
+	// AIs, as the character select adds them) and loads the arena level by name.
+	public static void Load(Globals.ArenaModeEnum mode, int stocksOrSeconds, params bool[] ai)
+	{
+		RegisterAssets();
+		Host.LevelBuilder = (index, name) => Build();
+		Globals.onlineEnabled = false;
+		Globals.winner = null;
+		Globals.ArenaMode = mode;
+		Globals.stockCount = stocksOrSeconds;
+		Globals.arenaTime = stocksOrSeconds;
+		Globals.playerCount = Globals.aiCount = 0;
+		Globals.characters.Clear();
+		Globals.isAI.Clear();
+		for (int i = 0; i < ai.Length; i++)
+		{
+			Globals.characters.Add("Stomper" + (i + 1));
+			Globals.isAI.Add(ai[i]);
+			if (ai[i])
+				Globals.aiCount++;
+			else
+				Globals.playerCount++;
+		}
+		MenuGlobals.Initialize();
+		Application.LoadLevel(Globals.LevelNames[0]);
+	}
+
 	// What the arena level holds and the scripts look up.
 	public static void Build()
 	{

@@ -12,20 +12,7 @@ public static class Program
 	{
 		Host.Reset();
 		Host.LogToStandardError = Array.IndexOf(args, "--log") >= 0;
-		ArenaScene.RegisterAssets();
-		Host.LevelBuilder = (index, name) => ArenaScene.Build();
-
-		// as the menus leave them for two AI players in a survival match
-		Globals.ArenaMode = Globals.ArenaModeEnum.SURVIVAL;
-		Globals.stockCount = 3;
-		Globals.playerCount = 0;
-		Globals.aiCount = 2;
-		Globals.characters.Clear();
-		Globals.characters.AddRange(new[] { "Stomper1", "Stomper4" });
-		Globals.isAI.Clear();
-		Globals.isAI.AddRange(new[] { true, true });
-		MenuGlobals.Initialize();
-		Application.LoadLevel(Globals.LevelNames[0]);
+		ArenaScene.Load(Globals.ArenaModeEnum.SURVIVAL, 3, true, true);
 
 		GameObject victory = null;
 		while (victory == null && Time.realtimeSinceStartup < TimeLimit)

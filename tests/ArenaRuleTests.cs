@@ -20,13 +20,13 @@ public class ArenaRuleTests : EngineTest
 		Assert.Equal("StockGone(Clone)", stocks[3].name);
 		for (int lives = 2; lives > 0; lives--)
 		{
-			ArenaTests.Press("Jump2");
+			Press("Jump2");
 			ArenaTests.Until(() => data.lives == lives);
 		}
 		Frames(0.1f);
 		Assert.Equal(new[] { "StockHave(Clone)", "StockGone(Clone)", "StockGone(Clone)", "StockGone(Clone)" }, stocks.Select(s => s.name));
 		Assert.NotNull(GameObject.Find("philanthropy(Clone)"));
-		ArenaTests.Press("Jump2");
+		Press("Jump2");
 		ArenaTests.Until(() => data.lives == 0);
 		Assert.Equal("StockGone(Clone)", stocks[0].name);
 		Assert.Null(GameObject.Find("philanthropy(Clone)"));
@@ -35,7 +35,7 @@ public class ArenaRuleTests : EngineTest
 		GameObject victim = Globals.players[0];
 		victim.AddComponent<Spike>().spiker = Globals.players[2];
 		ArenaTests.Until(() => !victim.GetComponent<Spike>());
-		ArenaTests.Press("Jump1");
+		Press("Jump1");
 		ArenaTests.Until(() => !victim.GetComponent<Fall>().enabled);
 		Assert.Equal(new[] { "Phil", "0", "5", "Xarthax", "0", "5", "Hromund", "1", "5" }, ArenaTests.Texts().Skip(1));
 		Assert.Equal(70, victim.GetComponent<PlayerData>().lives);
@@ -48,7 +48,7 @@ public class ArenaRuleTests : EngineTest
 		ArenaTests.StartMatch(Globals.ArenaModeEnum.SURVIVAL, 1, null, false, true, false);
 		GameObject p1 = Globals.players[0], p2 = Globals.players[1];
 		p2.GetComponent<AI>().DeactivateAI();
-		ArenaTests.Press("Jump3");
+		Press("Jump3");
 		ArenaTests.Until(() => Globals.players.Count == 2);
 		Assert.Null(GameObject.Find("VictoryText"));
 		Assert.Equal(1, Time.timeScale);
@@ -76,7 +76,7 @@ public class ArenaRuleTests : EngineTest
 		ArenaTests.StartMatch(Globals.ArenaModeEnum.SURVIVAL, 1, null, false, true, false);
 		AI ai = Globals.players[1].GetComponent<AI>();
 		ai.DeactivateAI();
-		ArenaTests.Press("Jump3");
+		Press("Jump3");
 		ArenaTests.Until(() => Globals.players.Count == 2);
 		ai.ActivateAI();
 		Frames(0.5f);

@@ -8,23 +8,9 @@ public class ArenaTests : EngineTest
 {
 	internal static void StartMatch(Globals.ArenaModeEnum mode, int stocksOrSeconds, Action each, params bool[] ai)
 	{
-		Globals.onlineEnabled = false;
 		Globals.difficulty = Globals.DifficultyEnum.DIFFICULTY_EASY;
-		Globals.ArenaMode = mode;
-		Globals.stockCount = stocksOrSeconds;
-		Globals.arenaTime = stocksOrSeconds;
-		Globals.winner = null;
 		Globals.players.Clear();
-		Globals.aiCount = ai.Count(a => a);
-		Globals.playerCount = ai.Length - Globals.aiCount;
-		Globals.characters.Clear();
-		Globals.characters.AddRange(ai.Select((a, i) => "Stomper" + (i + 1)));
-		Globals.isAI.Clear();
-		Globals.isAI.AddRange(ai);
-		MenuGlobals.Initialize();
-		ArenaScene.RegisterAssets();
-		Host.LevelBuilder = (index, name) => ArenaScene.Build();
-		Application.LoadLevel(Globals.LevelNames[0]);
+		ArenaScene.Load(mode, stocksOrSeconds, ai);
 		Until(() => GameObject.Find("Main Camera") && GameObject.Find("Main Camera").GetComponent<Pauser>(), each);
 	}
 
@@ -47,13 +33,6 @@ public class ArenaTests : EngineTest
 			found.Add(g);
 		found.ForEach(g => g.name = "New Game Object");
 		return found.ConvertAll(g => g.GetComponent<TextMesh>().text);
-	}
-
-	internal static void Press(string axis, float value = 1, float seconds = FrameTime)
-	{
-		Host.SetAxis(axis, value);
-		Frames(seconds);
-		Host.SetAxis(axis, 0);
 	}
 
 	// Job 9: arena start.

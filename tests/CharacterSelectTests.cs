@@ -30,14 +30,6 @@ public class CharacterSelectTests : EngineTest
 		select.AddComponent<PickPlayer>();
 	}
 
-	static void Press(string axis, float value)
-	{
-		Host.SetAxis(axis, value);
-		Host.RunFrame(FrameTime);
-		Host.SetAxis(axis, 0);
-		Host.RunFrame(FrameTime);
-	}
-
 	static TextMesh Name(int player)
 	{
 		return GameObject.Find("CharName" + player).GetComponent<TextMesh>();

@@ -7,21 +7,8 @@ public class EffectsTests : EngineTest
 
 	static void Arena()
 	{
-		ArenaScene.RegisterAssets();
-		Host.LevelBuilder = (i, n) => ArenaScene.Build();
-		Globals.onlineEnabled = false;
 		Globals.difficulty = Globals.DifficultyEnum.DIFFICULTY_EASY;
-		Globals.ArenaMode = Globals.ArenaModeEnum.SURVIVAL;
-		Globals.stockCount = 3;
-		Globals.playerCount = 2;
-		Globals.aiCount = 0;
-		Globals.winner = null;
-		Globals.characters.Clear();
-		Globals.characters.AddRange(new[] { "Stomper1", "Stomper2" });
-		Globals.isAI.Clear();
-		Globals.isAI.AddRange(new[] { false, false });
-		MenuGlobals.Initialize();
-		Application.LoadLevel(Globals.LevelNames[0]);
+		ArenaScene.Load(Globals.ArenaModeEnum.SURVIVAL, 3, false, false);
 		Host.RunFrame(FrameTime);
 		cam = GameObject.Find("Main Camera");
 		while (cam.GetComponent<FinisherController>() == null && Time.time < 20)

@@ -21,6 +21,15 @@ public abstract class EngineTest : IDisposable
 		Host.RunFrames((int)Math.Round(seconds / FrameTime), FrameTime);
 	}
 
+	// Holds an axis for the given time, then releases it for a frame.
+	protected static void Press(string axis, float value = 1, float seconds = FrameTime)
+	{
+		Host.SetAxis(axis, value);
+		Frames(seconds);
+		Host.SetAxis(axis, 0);
+		Host.RunFrame(FrameTime);
+	}
+
 	public virtual void Dispose()
 	{
 	}

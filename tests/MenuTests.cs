@@ -78,14 +78,6 @@ public class MenuTests : EngineTest
 		}
 	}
 
-	internal static void Press(string axis, float value)
-	{
-		Host.SetAxis(axis, value);
-		Host.RunFrame(FrameTime);
-		Host.SetAxis(axis, 0);
-		Host.RunFrame(FrameTime);
-	}
-
 	internal static TextMesh Text(string item, string child = null)
 	{
 		Transform t = GameObject.Find(item).transform;

@@ -5,28 +5,8 @@ public class PauseMenuTests : EngineTest
 {
 	static void StartArena(bool secondIsAI)
 	{
-		Globals.onlineEnabled = false;
-		Globals.ArenaMode = Globals.ArenaModeEnum.SURVIVAL;
-		Globals.stockCount = 3;
-		Globals.playerCount = secondIsAI ? 1 : 2;
-		Globals.aiCount = secondIsAI ? 1 : 0;
-		Globals.characters.Clear();
-		Globals.characters.AddRange(new[] { "Stomper1", "Stomper4" });
-		Globals.isAI.Clear();
-		Globals.isAI.AddRange(new[] { false, secondIsAI });
-		ArenaScene.RegisterAssets();
-		Host.LevelBuilder = (index, name) => ArenaScene.Build();
-		MenuGlobals.Initialize();
-		Application.LoadLevel(Globals.LevelNames[0]);
+		ArenaScene.Load(Globals.ArenaModeEnum.SURVIVAL, 3, false, secondIsAI);
 		Frames(0.05f);
-	}
-
-	static void Press(string axis, float value)
-	{
-		Host.SetAxis(axis, value);
-		Host.RunFrame(FrameTime);
-		Host.SetAxis(axis, 0);
-		Host.RunFrame(FrameTime);
 	}
 
 	static Color Plane(string item)
