@@ -163,11 +163,11 @@ public class OnlineTests : OnlineTest
 		return other;
 	}
 
-	// Job 6: the search screen sends the request, shows "Searching", takes the match's settings and loads 3.
+	// Job 6: a "Both" search shows "Searching", joins the peer's timed match, takes its settings and loads 3.
 	[Fact]
 	public void SearchJoinsTheServersMatchAndLoadsPlayerSelect()
 	{
-		Globals.ArenaMode = Globals.ArenaModeEnum.TIMED;
+		Globals.ArenaMode = Globals.ArenaModeEnum.LAST;
 		Globals.arenaTime = 30;
 		Join(1, 90);
 		Assert.Equal(Globals.ArenaModeEnum.TIMED, Globals.ArenaMode);
@@ -281,7 +281,8 @@ public class OnlineTests : OnlineTest
 		Assert.NotNull(p1.GetComponent<InputHandlerArenaMenu>());
 	}
 
-	// Job 6 rules: the request's bytes and dots growing every 2 s (silent server), "Failed to connect." after 2 s (no server), Back leaves the match.
+	// Job 6 rules: the request's bytes and dots growing every 2 s (silent server), "Failed to connect." after 2 s (no server), Back leaves the match;
+	// Back ends a "Both" search's wait, and a lone one keeps searching until a stock request opens a match, then joins it.
 	[Fact]
 	public void SearchShowsDotsOrFailureAndBackLeavesTheMatch()
 	{
@@ -321,6 +322,22 @@ public class OnlineTests : OnlineTest
 		Load(10);
 		Until(() => Application.loadedLevel == 9);
 		Assert.Equal(new[] { new byte[] { 3, 6, 2 }, new byte[] { 3, 0, 2 } }, Read(other, 0));
+
+		Globals.playerCount = 2;
+		Globals.ArenaMode = Globals.ArenaModeEnum.LAST;
+		Load(10);
+		Until(() => Application.loadedLevel == 9);
+		Socket exited = Globals.sock;
+		Host.SetAxis("Back1", 0);
+		Load(10);
+		Frames(2.1f);
+		Assert.Equal("Searching.", Label("S").text);
+		Socket opener = Peer(server.Port, 5, 1, 2, 0, 5);
+		Until(() => Application.loadedLevel == 3);
+		Assert.Equal(new byte[] { 3, 6, 2 }, Read(opener, 6)[^1]);
+		Assert.Equal(Globals.ArenaModeEnum.SURVIVAL, Globals.ArenaMode);
+		Assert.Equal(5, Globals.stockCount);
+		exited.Close();
 	}
 
 	// Rule: FINAL_HIT of kind 1 runs the finisher: both trailers come in, both players lose control and move aside.

@@ -17,6 +17,7 @@ public class GameServer
 		public Socket sock;
 		public Match match;
 		public int slot;
+		public int waitingFor; // player count of an unanswered mode-2 ("Both") request
 	}
 
 	class Match
@@ -30,6 +31,7 @@ public class GameServer
 	readonly Socket listener;
 	readonly List<Match> matches = new List<Match>();
 	readonly List<Client> clients = new List<Client>();
+	readonly List<Client> waiting = new List<Client>(); // mode-2 requests with no open match yet, first asked first
 	readonly int port;
 	bool stopped;
 
@@ -67,6 +69,7 @@ public class GameServer
 			}
 			clients.Clear();
 			matches.Clear();
+			waiting.Clear();
 		}
 	}
 
@@ -137,8 +140,8 @@ public class GameServer
 	{
 		byte id = msg[1];
 		Match m = c.match;
-		if (m == null && id != QUICK_MATCH)
-			return; // not in a match: only QUICK_MATCH counts
+		if (m == null && id != QUICK_MATCH && id != EXIT_MATCH)
+			return; // not in a match: only QUICK_MATCH counts, and EXIT_MATCH ends a wait
 		switch (id)
 		{
 		case QUICK_MATCH:
@@ -172,15 +175,34 @@ public class GameServer
 		}
 	}
 
+	// Mode 2 (any) joins an open match of either mode, or waits for a stock or timed request to open one.
 	void QuickMatch(Client c, int playerCount, int mode, int value)
 	{
 		Leave(c);
-		Match m = matches.Find(x => x.playerCount == playerCount && x.mode == mode && x.players.Count < x.playerCount);
+		Match m = matches.Find(x => x.playerCount == playerCount && (x.mode == mode || mode == 2) && x.players.Count < x.playerCount);
+		if (m == null && mode == 2)
+		{
+			c.waitingFor = playerCount;
+			waiting.Add(c);
+			return;
+		}
 		if (m == null)
 		{
 			m = new Match { playerCount = playerCount, mode = mode, value = value };
 			matches.Add(m);
 		}
+		Join(c, m);
+		foreach (Client w in waiting.FindAll(x => x.waitingFor == playerCount))
+		{
+			if (m.players.Count == m.playerCount)
+				break;
+			waiting.Remove(w);
+			Join(w, m);
+		}
+	}
+
+	void Join(Client c, Match m)
+	{
 		int slot = 1;
 		while (m.players.Exists(p => p.slot == slot))
 			slot++;
@@ -192,9 +214,10 @@ public class GameServer
 		SendOthers(m, c, new byte[] { 3, PLAYER_JOINED, (byte)slot });
 	}
 
-	// Takes the client out of its match (if any); the others get PLAYER_EXIT. Called with the lock held.
+	// Ends the client's wait, or takes it out of its match (if any); the others get PLAYER_EXIT. Called with the lock held.
 	void Leave(Client c)
 	{
+		waiting.Remove(c);
 		Match m = c.match;
 		if (m == null)
 			return;
