@@ -90,7 +90,7 @@ public class Survival : MonoBehaviour {
 					{
 						if (cur.GetInstanceID() != spiker.GetInstanceID() && 
 							cur.GetInstanceID() != g.GetInstanceID() &&
-							g.GetComponent<PlayerData>().lives > 0)
+							cur.GetComponent<PlayerData>().lives > 0)
 							victor = false;
 					}
 

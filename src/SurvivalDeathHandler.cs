@@ -48,7 +48,7 @@ public class SurvivalDeathHandler : MonoBehaviour {
 				if (Globals.playerCount == 2)
 					transform.position = Globals.resetPosition + new Vector3(GetComponent<InputHandler>().playerNumber * 200, 0, 0);
 				else
-					transform.position = Globals.resetPosition + new Vector3(GetComponent<InputHandler>().playerNumber-200, 0, 0);
+					transform.position = Globals.resetPosition + new Vector3(GetComponent<InputHandler>().playerNumber*200, 0, 0);
 				GetComponent<PlayerData>().killCombo = 0;
 				GetComponent<Jump>().ResetJumpCount();
 				Destroy(GetComponent<PlayerData>().aura);

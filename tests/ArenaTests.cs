@@ -126,6 +126,8 @@ public class ArenaTests : EngineTest
 		Assert.True(p.GetComponent<Meter>().InUse);
 		Assert.True(rise(FrameTime) > 1.4f * tap);
 		Assert.Equal("Stomper1Trailer(Clone)", p.GetComponent<PlayerData>().trailers[0].name);
+		Frames(0.6f);
+		Assert.Equal(new[] { 0.7f, 0.6f, 0.5f, 0.4f }, p.GetComponent<PlayerData>().trailers.Select(t => t.renderer.material.color.a));
 	}
 
 	// Job 11: survival match.

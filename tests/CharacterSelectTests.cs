@@ -84,10 +84,10 @@ public class CharacterSelectTests : EngineTest
 		Host.RunFrame(FrameTime);
 		Press("Horizontal1", -1);
 		Assert.Equal("Ragnor", Name(1).text);
-		Press("Jump1", 1);
 		Press("Horizontal2", -1);
 		Press("Horizontal2", -1);
 		Assert.Equal("Ragnor", Name(2).text);
+		Press("Jump1", 1);
 		Press("Jump2", 1);
 		Assert.Equal(Color.white, Name(2).renderer.material.color);
 		Press("Jump1", 1);

@@ -138,7 +138,7 @@ public class EffectsTests : EngineTest
 		Assert.Null(GameObject.Find("follower2"));
 	}
 
-	// Job 19: the arena's spikes twinkle and turn, each effect removing itself; from 30 s on the walls crumble inward, outermost first, with a shaking camera.
+	// Job 19: the arena's spikes twinkle and turn, each effect removing itself; from 30 s on the walls crumble inward, outermost first, with a shaking camera, and stop where the middle ones meet (an odd or even count).
 	[Fact]
 	public void WallsTwinkleThenCrumbleInward()
 	{
@@ -195,6 +195,21 @@ public class EffectsTests : EngineTest
 		Frames(1f);
 		Assert.Equal(y, walls[1].transform.position.y);
 		Assert.Equal(-350, walls[2].transform.position.y);
+
+		Host.Reset();
+		ArenaScene.RegisterAssets();
+		ArenaScene.Build();
+		Object.DestroyImmediate(GameObject.Find("ArenaSpawner"));
+		Object.DestroyImmediate(GameObject.Find("Main Camera").GetComponent<FollowDisplayer>());
+		walls = GameObject.FindGameObjectsWithTag("Wall");
+		System.Array.Sort(walls, (a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
+		Object.DestroyImmediate(walls[2]);
+		GameObject.Find("Main Camera").AddComponent<Crumbler>();
+		Frames(36f);
+		y = walls[0].transform.position.y;
+		Frames(16f);
+		Assert.Equal(y, walls[0].transform.position.y);
+		Assert.True(walls[1].transform.position.y < -350 && walls[3].transform.position.y < -350);
 	}
 
 	// Jobs 19 and 17 (HitShaker): each small effect changes its object over time and removes itself where its code says so.

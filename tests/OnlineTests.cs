@@ -223,7 +223,7 @@ public class OnlineTests : OnlineTest
 		Assert.True(Label("Guest_001").renderer.enabled);
 	}
 
-	// Job 16: local input and positions go out; remote input, positions, a spike and the last hit are applied.
+	// Job 16: local input and positions go out; remote input (never sent back), positions, a spike and the last hit are applied.
 	[Fact]
 	public void OnlineMatchExchangesInputPositionsSpikeAndLastHit()
 	{
@@ -263,6 +263,14 @@ public class OnlineTests : OnlineTest
 		Assert.Equal(200, p1.transform.position.x, 3);
 		Host.RunFrames(10, FrameTime);
 		Assert.Equal(200, p1.transform.position.x, 3);
+		byte[] down = new byte[24];
+		Input(1, 7, -1, 0).CopyTo(down, 0);
+		Input(1, 2, 0, 5).CopyTo(down, 12);
+		other.Send(down);
+		Arrive(24);
+		Host.RunFrames(10, FrameTime);
+		Press("Jump1");
+		Assert.Equal(5, Read(other, 3)[^1][3]);
 
 		other.Send(new byte[] { 4, 11, 1, 2 });
 		Arrive(4);

@@ -12,7 +12,7 @@ public class ProtocolTests : OnlineTest
 		MultiPlayerCommon.MultiplayerReceiver();
 	}
 
-	// Rule: the receiver splits a read by the length bytes: several messages, an unknown id skipped, a length under 2 ends the read, a message cut short by the end of the read is dropped, nothing is parsed once the match is left.
+	// Rule: the receiver splits a read by the length bytes: several messages, an unknown id skipped, a length under 2 ends the read, a message cut by the end of a read waits for its end, nothing is parsed once the match is left.
 	[Fact]
 	public void ReceiverSplitsReadsByMessageLength()
 	{
@@ -43,7 +43,8 @@ public class ProtocolTests : OnlineTest
 		Feed(feed, 12, 3, 2, 6, 0, 0, 0, 63);
 		Assert.Empty(InputWrapper.axisInputQueue);
 		Feed(feed, 0, 0, 0, 7);
-		Assert.Empty(InputWrapper.axisInputQueue);
+		QueuedInput queued = InputWrapper.axisInputQueue.Dequeue();
+		Assert.Equal(("Horizontal", 2, 7, 0.5f, true), (queued.AxisRaw, queued.Player, queued.FrameOffest, queued.Value, queued.StubStay));
 
 		Globals.runThread = false;
 		Feed(feed, 3, 0, 1);

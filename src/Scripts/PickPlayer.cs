@@ -497,7 +497,7 @@ public class PickPlayer : MonoBehaviour {
 					
 					int j = selectedIcon[i];
 					// Make sure we aren't selecting a char someone else has selected
-					while( j == selectedCharacter[i] ) {
+					while( selectedCharacter.Contains( j ) ) {
 						j++;
 
 						if( j > Globals.maxCharacters - 1 ) {
@@ -549,7 +549,7 @@ public class PickPlayer : MonoBehaviour {
 					
 					int j = selectedIcon[i];
 					// Make sure we aren't selecting a char someone else has selected
-					while( j == selectedCharacter[i] ) {
+					while( selectedCharacter.Contains( j ) ) {
 						j--;
 						
 						if( j < 0 ) {

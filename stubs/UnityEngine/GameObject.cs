@@ -105,8 +105,12 @@ namespace UnityEngine
 			while (transform.childCount > 0)
 				transform.GetChild(0).gameObject.DestroyNow();
 			transform.SetParentLocal(null);
-			foreach (Component c in components)
+			foreach (Component c in components.ToArray())
+			{
+				if (c is MonoBehaviour)
+					((MonoBehaviour)c).SendOnDestroy();
 				c.destroyed = true;
+			}
 		}
 	}
 }

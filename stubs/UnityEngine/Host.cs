@@ -222,9 +222,9 @@ namespace UnityEngine
 			return live;
 		}
 
-		static readonly string[] messageNames = { "Start", "Update", "LateUpdate" };
+		static readonly string[] messageNames = { "Start", "Update", "LateUpdate", "OnDestroy" };
 
-		static void Send(MonoBehaviour b, int message)
+		internal static void Send(MonoBehaviour b, int message)
 		{
 			MethodInfo[] found;
 			if (!messages.TryGetValue(b.GetType(), out found))

@@ -239,8 +239,6 @@ public class InputHandler : MonoBehaviour {
                 gameObject.GetComponent<Fall>().CancelFastFall();
             }
 
-            stubbed = false;
-
             //down movement
             if (vert < 0) {
                 if ((false == stubbed) && Globals.onlineEnabled && !onlineVertDown) {

@@ -258,6 +258,7 @@ public class InputHandlerArenaMenu : MonoBehaviour {
         }
         
         Destroy(winMenuBG);
+        Destroy(cursorAudio.gameObject);
         Destroy(this);
     }
 }

@@ -57,6 +57,8 @@ public class MultiPlayerCommon : MonoBehaviour
 	
 	
 	private static int msgCount = 1;
+	private static byte[] buf = new byte[100];
+	private static int bufKept = 0;
 	public static void CreateSocket()
 	{
 		Globals.sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
@@ -69,6 +71,7 @@ public class MultiPlayerCommon : MonoBehaviour
 		{
 			Debug.Log(e.Message);
 		}
+		bufKept = 0;
 		Globals.connectedPlayers.Clear ();		
 		//populate with default data
 		for(int i = 0; i < Globals.playerCount; i++)
@@ -171,18 +174,23 @@ public class MultiPlayerCommon : MonoBehaviour
 	
 	public static void MultiplayerReceiver()
 	{
-		byte[] buf = new byte[100];
 		byte[] buf2 = new byte[100];
 		
 		if((Globals.sock.Connected) && (Globals.sock.Poll(1, SelectMode.SelectRead)))
 		{
-			int bytes_read = Globals.sock.Receive(buf);
+			int bytes_read = bufKept + Globals.sock.Receive(buf, bufKept, buf.Length - bufKept, SocketFlags.None);
 			int bufIndex = 0;
+			bufKept = 0;
 			while (bytes_read > 0)
 			{
 				int msgLen = buf[bufIndex];
 				if (msgLen < 2 || msgLen > bytes_read)
+				{
+					//keep a message cut by the end of the read for the next read
+					bufKept = (msgLen < 2) ? 0 : bytes_read;
+					System.Array.Copy(buf, bufIndex, buf, 0, bufKept);
 					break;
+				}
 
 				if(Globals.runThread)
 				{

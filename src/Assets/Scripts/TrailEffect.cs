@@ -60,10 +60,11 @@ public class TrailEffect : MonoBehaviour {
 					{
 						this.GetComponent<PlayerData>().trailers[i + 1] = this.GetComponent<PlayerData>().trailers[i];
 					}
-					Color temp = this.GetComponent<PlayerData>().trailers[i].renderer.material.color;
-					temp = colors[i];
-					temp.a = alphas[i];
-					this.GetComponent<PlayerData>().trailers[i].renderer.material.color = temp;
+					int j = (i == PlayerData.maxTrailers - 1) ? i : i + 1;
+					Color temp = this.GetComponent<PlayerData>().trailers[j].renderer.material.color;
+					temp = colors[j];
+					temp.a = alphas[j];
+					this.GetComponent<PlayerData>().trailers[j].renderer.material.color = temp;
 				}
 
 				last.transform.position = this.gameObject.transform.position + new Vector3(0, 0, 0.001f);

@@ -21,7 +21,6 @@ public class Twinkle : MonoBehaviour {
 		if (dir < 0 && curEmission.r <= 0)
 			dir = 1;
 		else if (dir > 0 && curEmission.r >= 1) {
-			twinkleCounter--;
 			Destroy(this);
 		}
 		
@@ -29,5 +28,10 @@ public class Twinkle : MonoBehaviour {
 		curEmission.g += twinkleSpeed * Time.deltaTime * dir;
 		curEmission.b += twinkleSpeed * Time.deltaTime * dir;
 		renderer.material.SetColor("_Emission", curEmission);
+	}
+
+	// Count it out however it ends: finished, or its piece or the scene destroyed first
+	void OnDestroy () {
+		twinkleCounter--;
 	}
 }

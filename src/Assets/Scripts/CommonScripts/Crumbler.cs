@@ -39,7 +39,7 @@ public class Crumbler : MonoBehaviour {
             fallTimer = Time.time;
             wall1++;
             wall2--;
-            if(wall1 == wall2)
+            if(wall1 >= wall2)
             {
                 canFall = false;
             }

@@ -71,7 +71,7 @@ public class SpriteAnimation : MonoBehaviour {
         {
             bool turnOffCol = false;
             BoxCollider col = gameObject.GetComponent<BoxCollider>();
-            if (colSizes[curIdx].x == 0 && colSizes[curIdx].y == 0 && colSizes[curIdx].z == 0) //This is an attack frame so it turns off in code not in editor
+            if (colSizes != null && colSizes.Count > curIdx && colSizes[curIdx].x == 0 && colSizes[curIdx].y == 0 && colSizes[curIdx].z == 0) //This is an attack frame so it turns off in code not in editor
             {
                 turnOffCol = true;
             }

@@ -335,7 +335,7 @@ public class MultiPlayerMenuQuickMatch : MonoBehaviour {
         if (hDir > 0.0f)
         {
             rightStockSelector.transform.FindChild("Plane01").GetComponent<Flash>().DoFlash(
-                		leftStockSelector.transform.FindChild("Plane01").gameObject.renderer.material.color);
+                		rightStockSelector.transform.FindChild("Plane01").gameObject.renderer.material.color);
 
             Globals.stockCount++;
             if (Globals.stockCount > Globals.maxStockCount)
@@ -344,7 +344,7 @@ public class MultiPlayerMenuQuickMatch : MonoBehaviour {
         else
         {
             leftStockSelector.transform.FindChild("Plane01").GetComponent<Flash>().DoFlash(
-                	rightStockSelector.transform.FindChild("Plane01").gameObject.renderer.material.color);
+                	leftStockSelector.transform.FindChild("Plane01").gameObject.renderer.material.color);
 
             Globals.stockCount--;
             if (Globals.stockCount < 1)

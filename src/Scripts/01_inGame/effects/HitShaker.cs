@@ -28,7 +28,7 @@ public class HitShaker : MonoBehaviour {
 			moveCount = 0;
 			moveDirY = -moveDirY;
 		}
-		if(Time.time - lifetimer > lifetime) {
+		if(Time.time - lifetimer > lifetime && moveCount == 0 && moveDirY < 0) {
 			Destroy(this);
 		}
 	}
