@@ -35,7 +35,7 @@ public class ArenaTests : EngineTest
 		return found.ConvertAll(g => g.GetComponent<TextMesh>().text);
 	}
 
-	// Job 9: arena start.
+	// Arena start.
 	[Fact]
 	public void StartsAMatchWithHudIntroAndCountdown()
 	{
@@ -74,7 +74,7 @@ public class ArenaTests : EngineTest
 		Assert.Equal(-5100, floor.position.y);
 	}
 
-	// Job 10: player controls.
+	// Player controls.
 	[Fact]
 	public void PlayerJumpsMovesFallsAndFillsTheMeter()
 	{
@@ -130,7 +130,7 @@ public class ArenaTests : EngineTest
 		Assert.Equal(new[] { 0.7f, 0.6f, 0.5f, 0.4f }, p.GetComponent<PlayerData>().trailers.Select(t => t.renderer.material.color.a));
 	}
 
-	// Job 11: survival match.
+	// Survival match.
 	[Fact]
 	public void SurvivalCountsLivesAndNamesTheLastOneLeft()
 	{
@@ -154,7 +154,7 @@ public class ArenaTests : EngineTest
 		Assert.NotNull(GameObject.Find("RematchMenuItem"));
 	}
 
-	// Job 12: timed match.
+	// Timed match.
 	[Fact]
 	public void TimedMatchCountsDownAndCreditsSpikes()
 	{
@@ -172,7 +172,7 @@ public class ArenaTests : EngineTest
 		Assert.NotNull(GameObject.Find("RematchMenuItem"));
 	}
 
-	// Job 13: AI players.
+	// AI players.
 	[Fact]
 	public void AIAvoidsChasesHeadsForAWallAndStops()
 	{

@@ -35,7 +35,7 @@ public class CharacterSelectTests : EngineTest
 		return GameObject.Find("CharName" + player).GetComponent<TextMesh>();
 	}
 
-	// Job 7: a cursor's background lights up after 2 s; players browse, confirm, un-confirm; then the AI gets an unpicked one, level 6 loads.
+	// A cursor's background lights up after 2 s; players browse, confirm, un-confirm; then the AI gets an unpicked one, level 6 loads.
 	[Fact]
 	public void PlayersPickCharactersThenLevelSelectLoads()
 	{

@@ -16,7 +16,7 @@ public class EffectsTests : EngineTest
 		Host.RunFrame(FrameTime);
 	}
 
-	// Job 17: the finisher zooms in, hides the HUD, plays kicker and kicked through to the spike and opens player 1's menu.
+	// The finisher zooms in, hides the HUD, plays kicker and kicked through to the spike and opens player 1's menu.
 	[Fact]
 	public void FinisherRunsThroughItsStatesToTheRematchMenu()
 	{
@@ -66,7 +66,7 @@ public class EffectsTests : EngineTest
 		Assert.Null(Globals.players[1].GetComponent<InputHandlerArenaMenu>());
 	}
 
-	// Job 17: in the victory slow motion a spike's hit pause freezes both players for 0.15 s of real time; the last hit zooms on the winner, shakes and opens the winner's menu.
+	// In the victory slow motion a spike's hit pause freezes both players for 0.15 s of real time; the last hit zooms on the winner, shakes and opens the winner's menu.
 	[Fact]
 	public void HitPauseThenLastHitOpenTheWinnersMenu()
 	{
@@ -104,7 +104,7 @@ public class EffectsTests : EngineTest
 		Assert.Null(p2.GetComponent<InputHandlerArenaMenu>());
 	}
 
-	// Job 18: a marker for an off-screen player sits at the camera's edge, follows, and goes when the player returns, is spiked or is out.
+	// A marker for an off-screen player sits at the camera's edge, follows, and goes when the player returns, is spiked or is out.
 	[Fact]
 	public void MarkerShowsAnOffScreenPlayer()
 	{
@@ -152,7 +152,7 @@ public class EffectsTests : EngineTest
 		return walls;
 	}
 
-	// Job 19: the arena's spikes twinkle and turn, each effect removing itself; from 30 s on the walls crumble inward, outermost first, with a shaking camera, and stop where the middle ones meet (an odd or even count).
+	// The arena's spikes twinkle and turn, each effect removing itself; from 30 s on the walls crumble inward, outermost first, with a shaking camera, and stop where the middle ones meet (an odd or even count).
 	[Fact]
 	public void WallsTwinkleThenCrumbleInward()
 	{
@@ -213,7 +213,7 @@ public class EffectsTests : EngineTest
 		Assert.True(walls[1].transform.position.y < -350 && walls[3].transform.position.y < -350);
 	}
 
-	// Jobs 19 and 17 (HitShaker): each small effect changes its object over time and removes itself where its code says so.
+	// Each small effect changes its object over time and removes itself where its code says so.
 	[Fact]
 	public void SmallEffectsRunTheirCourse()
 	{

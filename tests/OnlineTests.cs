@@ -163,7 +163,7 @@ public class OnlineTests : OnlineTest
 		return other;
 	}
 
-	// Job 6: a "Both" search shows "Searching", joins the peer's timed match, takes its settings and loads 3.
+	// A "Both" search shows "Searching", joins the peer's timed match, takes its settings and loads 3.
 	[Fact]
 	public void SearchJoinsTheServersMatchAndLoadsPlayerSelect()
 	{
@@ -176,7 +176,7 @@ public class OnlineTests : OnlineTest
 		Assert.Equal(2, Globals.onlinePlayerNum);
 	}
 
-	// Job 8: picks go out and come in, a join request is answered, a join response applied, IDs follow joins and exits.
+	// Picks go out and come in, a join request is answered, a join response applied, IDs follow joins and exits.
 	[Fact]
 	public void OnlineCharacterSelectSharesPicksJoinsAndExits()
 	{
@@ -223,7 +223,7 @@ public class OnlineTests : OnlineTest
 		Assert.True(Label("Guest_001").renderer.enabled);
 	}
 
-	// Job 16: local input and positions go out; remote input (never sent back), positions, a spike and the last hit are applied.
+	// Local input and positions go out; remote input (never sent back), positions, a spike and the last hit are applied.
 	[Fact]
 	public void OnlineMatchExchangesInputPositionsSpikeAndLastHit()
 	{
@@ -289,7 +289,7 @@ public class OnlineTests : OnlineTest
 		Assert.NotNull(p1.GetComponent<InputHandlerArenaMenu>());
 	}
 
-	// Job 6 rules: the request's bytes and dots growing every 2 s (silent server), "Failed to connect." after 2 s (no server), Back leaves the match;
+	// Search rules: the request's bytes and dots growing every 2 s (silent server), "Failed to connect." after 2 s (no server), Back leaves the match;
 	// Back ends a "Both" search's wait, and a lone one keeps searching until a stock request opens a match, then joins it.
 	[Fact]
 	public void SearchShowsDotsOrFailureAndBackLeavesTheMatch()

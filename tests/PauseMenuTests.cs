@@ -14,7 +14,7 @@ public class PauseMenuTests : EngineTest
 		return GameObject.Find(item).transform.Find("Plane01").renderer.material.color;
 	}
 
-	// Job 14: pause stops time and every control and opens that player's menu; pause again restores them.
+	// Pause stops time and every control and opens that player's menu; pause again restores them.
 	[Fact]
 	public void PauseStopsTheMatchAndOpensTheMenuThenResumes()
 	{
@@ -63,7 +63,7 @@ public class PauseMenuTests : EngineTest
 		Assert.False(ai.GetComponent<InputHandler>().isEnabled);
 	}
 
-	// Job 15: the menu's cursor wraps both ways; Rematch reloads the arena by name, the others load 3 and 1.
+	// The menu's cursor wraps both ways; Rematch reloads the arena by name, the others load 3 and 1.
 	[Fact]
 	public void ArenaMenuWrapsAndLoadsItsChoice()
 	{

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 1: the splash screen loads the main menu after 2 s, not before.
+// The splash screen loads the main menu after 2 s, not before.
 public class SplashTests : EngineTest
 {
 	[Fact]
