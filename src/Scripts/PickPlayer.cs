@@ -327,7 +327,7 @@ public class PickPlayer : MonoBehaviour {
 				if( Globals.onlineEnabled && online == false ) {
 					// Send jump to server
 					
-					if( ( ( GameObject )menuItems[i][selectedIdx[i]] ).name.StartsWith( "BackSelect" ) ) {
+					if( menuItems[i][selectedIdx[i]].name.StartsWith( "BackSelect" ) ) {
 					}
 					else {
 						MultiPlayerCommon.SendOnlineInput( MultiPlayerCommon.input_ids.JUMP, 1 );
@@ -872,8 +872,8 @@ public class PickPlayer : MonoBehaviour {
 		
 		for( int i = 0; i < Globals.playerCount; i++ ) {
 			if( ( Globals.onlinePlayerNum - 1 ) != i ) {
-				int respIdx = ( int )joinRespData[i + 1];
-				int respIcon = ( int )joinRespData[i + 9];
+				int respIdx = joinRespData[i + 1];
+				int respIcon = joinRespData[i + 9];
 				if( respIdx >= menuItems[i].Count || respIcon >= characterTextures.Count || respIcon >= charNames.Length ) {
 					continue;
 				}
@@ -884,7 +884,7 @@ public class PickPlayer : MonoBehaviour {
 				selectedIdx[i] = respIdx;
 				charSelected[i] = ( ( joinRespData[i + 5] > 0 ) ? true : false );
 				selectedIcon[i] = respIcon;
-				selectedCharacter[i] = ( int )joinRespData[i + 13];
+				selectedCharacter[i] = joinRespData[i + 13];
 				
 				// Keep track of selected character count per character icon
 				HighlighSelected.selectedCharCount[selectedIcon[i]]++;

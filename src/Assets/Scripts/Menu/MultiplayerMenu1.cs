@@ -53,8 +53,8 @@ public class MultiplayerMenu1 : MonoBehaviour
 		
 		menuCount = menus.Count;
 		
-		origColor = (((GameObject)menus[selectedIndex]).transform.FindChild("Plane01")).renderer.material.color;
-		((((GameObject)menus[selectedIndex]).transform.FindChild("Plane01")).renderer.material.color) = selectedColor;
+		origColor = (menus[selectedIndex].transform.FindChild("Plane01")).renderer.material.color;
+		((menus[selectedIndex].transform.FindChild("Plane01")).renderer.material.color) = selectedColor;
 	}
 	
 	// Update is called once per frame
@@ -80,7 +80,7 @@ public class MultiplayerMenu1 : MonoBehaviour
 				
 			pressedV = true;
 
-			GameObject select = (((GameObject)menus[selectedIndex]).transform.FindChild("Plane01")).gameObject;
+			GameObject select = (menus[selectedIndex].transform.FindChild("Plane01")).gameObject;
 			select.renderer.material.color = origColor;
 			
 			if (hDir > 0)
@@ -100,7 +100,7 @@ public class MultiplayerMenu1 : MonoBehaviour
 			{
 				selectedIndex = menuCount - 1;
 			}
-			select = (((GameObject)menus[selectedIndex]).transform.FindChild("Plane01")).gameObject;
+			select = (menus[selectedIndex].transform.FindChild("Plane01")).gameObject;
 			origColor = select.renderer.material.color;
 			select.renderer.material.color = selectedColor;
 		}
@@ -114,7 +114,7 @@ public class MultiplayerMenu1 : MonoBehaviour
 		{
 			Utility.PlaySFX(confirmAudio, 1.0f);
 			
-			GameObject select = ((GameObject)menus[selectedIndex]);
+			GameObject select = menus[selectedIndex];
 			if (select.name == "QuickMatchSelect")
 			{
 				((select.transform.FindChild("Plane01")).renderer.material) = selectedMaterial;

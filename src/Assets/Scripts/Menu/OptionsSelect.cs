@@ -97,8 +97,8 @@ public class OptionsSelect : MonoBehaviour
 		musicText = GameObject.Find("MusicText").GetComponent<TextMesh>();
 		difficultyText = GameObject.Find("DifficultyText").GetComponent<TextMesh>();
 		
-		origColor = (((GameObject)menus[selectedIndex]).transform.FindChild("Plane01")).renderer.material.color;
-		((((GameObject)menus[selectedIndex]).transform.FindChild("Plane01")).renderer.material.color) = selectedColor;
+		origColor = (menus[selectedIndex].transform.FindChild("Plane01")).renderer.material.color;
+		((menus[selectedIndex].transform.FindChild("Plane01")).renderer.material.color) = selectedColor;
 		
 		if (Globals.stockCount == 0)
 		{
@@ -226,7 +226,7 @@ public class OptionsSelect : MonoBehaviour
 				
 			pressedV = true;
 	
-			GameObject select = (((GameObject)menus[selectedIndex]).transform.FindChild("Plane01")).gameObject;
+			GameObject select = (menus[selectedIndex].transform.FindChild("Plane01")).gameObject;
 			select.renderer.material.color = origColor;
 			
 			if (vDir > 0)
@@ -247,7 +247,7 @@ public class OptionsSelect : MonoBehaviour
 				selectedIndex = menuCount - 1;
 			}
 			
-			select = (((GameObject)menus[selectedIndex]).transform.FindChild("Plane01")).gameObject;
+			select = (menus[selectedIndex].transform.FindChild("Plane01")).gameObject;
 			origColor = select.renderer.material.color;
 			select.renderer.material.color = selectedColor;
 			select.GetComponent<Flash>().DoFlash(select.renderer.material.color);
@@ -260,7 +260,7 @@ public class OptionsSelect : MonoBehaviour
 		
 		if (	InputWrapper.GetAxis(MenuGlobals.jumpAxis[0], ref useMouse) != 0.0f)
 		{
-			GameObject select = ((GameObject)menus[selectedIndex]);
+			GameObject select = menus[selectedIndex];
 			if (select.name == "BackSelect")
 			{
 				Utility.PlaySFX(confirmAudio, 1.0f);

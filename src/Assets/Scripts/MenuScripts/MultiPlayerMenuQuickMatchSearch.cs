@@ -32,7 +32,7 @@ public class MultiPlayerMenuQuickMatchSearch : MonoBehaviour
 				byte[] msg = new byte[5];
 				int index = 0;
 				msg [index++] = 5;
-				msg [index++] = (byte)((int)Globals.multPlayerModeTypeEnum.quickplay);
+				msg [index++] = (byte)Globals.multPlayerModeTypeEnum.quickplay;
 				msg [index++] = (byte)(Globals.playerCount);
 				if (Globals.ArenaMode == Globals.ArenaModeEnum.SURVIVAL) {
 						msg [index++] = 0;
