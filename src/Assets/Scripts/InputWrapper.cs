@@ -42,18 +42,14 @@ public class InputWrapper : MonoBehaviour
 
 		foreach(string key in keys)
 		{
-			int val = buttonInputToFrameTimers[key];
 			buttonInputToFrameTimers[key] = 0;
-			val = buttonInputToFrameTimers[key];
 
 		}
 		
 		keys = new List<string>(axisInputToFrameTimers.Keys);
 		foreach(string key in keys)
 		{
-			int val = axisInputToFrameTimers[key];
 			axisInputToFrameTimers[key] = 0;
-			val = axisInputToFrameTimers[key];
 		}
 
 	}
@@ -195,17 +191,13 @@ public class InputWrapper : MonoBehaviour
 		List<string> keys = new List<string>(buttonInputToFrameTimers.Keys);
 		foreach(string key in keys)
 		{
-			int val = buttonInputToFrameTimers[key];
 			buttonInputToFrameTimers[key] += 1;
-			val = buttonInputToFrameTimers[key];
 		}
 		
 		keys = new List<string>(axisInputToFrameTimers.Keys);
 		foreach(string key in keys)
 		{
-			int val = axisInputToFrameTimers[key];
 			axisInputToFrameTimers[key] += 1;
-			val = axisInputToFrameTimers[key];
 		}
 		
 		MultiPlayerCommon.ForwardOnlineInput();
@@ -213,7 +205,6 @@ public class InputWrapper : MonoBehaviour
 	
 	public static void QueueStubInput(string axis, int plyr, int offsetTime, float val, Queue<QueuedInput> inputQueue)
 	{
-		int pl = plyr - 1;
 		QueuedInput qi = new QueuedInput();
 		qi.AxisRaw = axis;
 		qi.Player = plyr;
@@ -235,7 +226,6 @@ public class InputWrapper : MonoBehaviour
 	public static void QueueStubInputStay(string axis, int plyr, int offsetTime, float val, Queue<QueuedInput> inputQueue)
 	{
 		
-		int pl = plyr - 1;
 		QueuedInput qi = new QueuedInput();
 		qi.AxisRaw = axis;
 		qi.Player = plyr;

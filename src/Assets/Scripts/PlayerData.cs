@@ -70,7 +70,6 @@ public class PlayerData : MonoBehaviour {
 				Vector3 meterpos = Globals.meterUIs[this.GetComponent<InputHandler>().playerNumber - 1].transform.position;
 
 				Renderer rendBG = Globals.meterBGUIs[this.GetComponent<InputHandler>().playerNumber - 1].renderer;
-				BoxCollider coll = Globals.meterUIs[this.GetComponent<InputHandler>().playerNumber - 1].GetComponent<BoxCollider>();
 
 				this.philanthropyObj.transform.position = new Vector3(meterpos.x + rendBG.bounds.size.x / 2, meterpos.y - rendBG.bounds.size.y * 3.5f, meterpos.z);
 			}

@@ -40,8 +40,7 @@ public class TrailEffect : MonoBehaviour {
 
 				for(int i = 0; i < this.GetComponent<PlayerData>().trailers.Count; i ++)
 				{
-					Color temp = this.GetComponent<PlayerData>().trailers[i].renderer.material.color;
-					temp = colors[i];
+					Color temp = colors[i];
 					temp.a = alphas[i];
 					this.GetComponent<PlayerData>().trailers[i].renderer.material.color = temp;
 				}
@@ -61,16 +60,14 @@ public class TrailEffect : MonoBehaviour {
 						this.GetComponent<PlayerData>().trailers[i + 1] = this.GetComponent<PlayerData>().trailers[i];
 					}
 					int j = (i == PlayerData.maxTrailers - 1) ? i : i + 1;
-					Color temp = this.GetComponent<PlayerData>().trailers[j].renderer.material.color;
-					temp = colors[j];
+					Color temp = colors[j];
 					temp.a = alphas[j];
 					this.GetComponent<PlayerData>().trailers[j].renderer.material.color = temp;
 				}
 
 				last.transform.position = this.gameObject.transform.position + new Vector3(0, 0, 0.001f);
 				this.GetComponent<PlayerData>().trailers[0] = last;
-				Color temp1 = this.GetComponent<PlayerData>().trailers[0].renderer.material.color;
-				temp1 = colors[0];
+				Color temp1 = colors[0];
 				temp1.a = alphas[0];
 				this.GetComponent<PlayerData>().trailers[0].renderer.material.color = temp1;
 			}

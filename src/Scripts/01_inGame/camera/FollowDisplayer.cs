@@ -181,7 +181,6 @@ public class FollowDisplayer : MonoBehaviour {
 		
 		float offsetAngle = Mathf.DeltaAngle(oldAngle, newAngle);
 		
-		oldQ = new Quaternion(followerFG.transform.rotation.x, followerFG.transform.rotation.y, followerFG.transform.rotation.z, followerFG.transform.rotation.w);
 		followerFG.transform.RotateAround (followerFG.transform.parent.position, Vector3.back * 1.0f, offsetAngle);
 
 	}
