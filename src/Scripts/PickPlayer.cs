@@ -768,7 +768,7 @@ public class PickPlayer : MonoBehaviour {
 						// Leave the match to stop the whole game
 						MultiPlayerCommon.LeaveMatch();
 						
-						Application.LoadLevel( 9 );
+						Application.LoadLevel( ( int )MenuGlobals.SceneSelectEnum.SceneQuickPlayMenu );
 						break;
 					}
 				}
@@ -776,7 +776,7 @@ public class PickPlayer : MonoBehaviour {
 		}
 		
 		if( count == Mathf.Max( 1, Mathf.Min( Globals.playerCount, Input.GetJoystickNames().Length ) ) ) {
-			Utility.LoadLevel( 2, confirmAudio );
+			Utility.LoadLevel( ( int )MenuGlobals.SceneSelectEnum.SceneArenaOptions, confirmAudio );
 			enabled = false;
 		}
 	}
@@ -815,7 +815,7 @@ public class PickPlayer : MonoBehaviour {
 				availableAIs.RemoveAt( randomIdx );
 			}
 			
-			Utility.LoadLevel( 6, confirmAudio );
+			Utility.LoadLevel( ( int )MenuGlobals.SceneSelectEnum.SceneLevelSelect, confirmAudio );
 			enabled = false;
 		}
 	}
@@ -823,7 +823,7 @@ public class PickPlayer : MonoBehaviour {
 	void SendJoinResponse() {
 		byte[] buffer = new byte[ 18 ];
 		buffer[0] = 18; // Message Length
-		buffer[1] = 10; // PickPlayer message
+		buffer[1] = ( byte )MultiPlayerCommon.msg_ids.JOIN_RESPONSE; // PickPlayer message
 		
 		int i = 0;
 		// Whatever this player has currently picked

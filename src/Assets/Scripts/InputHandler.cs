@@ -273,7 +273,7 @@ public class InputHandler : MonoBehaviour {
     private void UpdateOnlinePosition() {
         byte[] sendData = new byte[11];
         sendData[0] = 11;
-        sendData[1] = 2;
+        sendData[1] = (byte)MultiPlayerCommon.msg_ids.POSITION;
         sendData[2] = (byte)Globals.onlinePlayerNum;
 
         byte[] posX = BitConverter.GetBytes(this.transform.position.x);

@@ -193,11 +193,11 @@ public class InputHandlerArenaMenu : MonoBehaviour {
                     enabled = false;
                     break;
                 case 1: //select char
-                    Utility.LoadLevel(3, confirmAudio);
+                    Utility.LoadLevel((int)MenuGlobals.SceneSelectEnum.ScenePlayerSelect, confirmAudio);
                     enabled = false;
                     break;
                 case 2: //main menu
-                    Utility.LoadLevel(1, confirmAudio);
+                    Utility.LoadLevel((int)MenuGlobals.SceneSelectEnum.SceneMainMenu, confirmAudio);
                     enabled = false;
                     break;
             }

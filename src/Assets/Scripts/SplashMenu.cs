@@ -16,7 +16,7 @@ public class SplashMenu : MonoBehaviour
 	{
 		if (Time.time - introTimer > introTime)
 		{           
-			Application.LoadLevel(1);
+			Application.LoadLevel((int)MenuGlobals.SceneSelectEnum.SceneMainMenu);
 		}
 	}
 }

@@ -118,7 +118,7 @@ public class MultiplayerMenu1 : MonoBehaviour
 			if (select.name == "QuickMatchSelect")
 			{
 				((select.transform.FindChild("Plane01")).renderer.material) = selectedMaterial;
-				Utility.LoadLevel(9, confirmAudio);
+				Utility.LoadLevel((int)MenuGlobals.SceneSelectEnum.SceneQuickPlayMenu, confirmAudio);
 				enabled = false;
 			}
 			else if (select.name == "CustomGameSelect")
@@ -127,7 +127,7 @@ public class MultiplayerMenu1 : MonoBehaviour
 			else if (select.name == "BackSelect")
 			{
 				((select.transform.FindChild("Plane01")).renderer.material) = selectedMaterial;
-				Utility.LoadLevel(1, confirmAudio);
+				Utility.LoadLevel((int)MenuGlobals.SceneSelectEnum.SceneMainMenu, confirmAudio);
 				enabled = false;
 			}
 		}

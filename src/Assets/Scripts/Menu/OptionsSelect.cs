@@ -266,7 +266,7 @@ public class OptionsSelect : MonoBehaviour
 				Utility.PlaySFX(confirmAudio, 1.0f);
 				
 				((select.transform.Find("Plane01")).renderer.material) = selectedMaterial;
-				Utility.LoadLevel(1, confirmAudio);
+				Utility.LoadLevel((int)MenuGlobals.SceneSelectEnum.SceneMainMenu, confirmAudio);
 				enabled = false;
 				((select.transform.FindChild("Text")).renderer.material.color) = selectedTextColor;
 			}

@@ -35,13 +35,13 @@ public class MultiPlayerMenuQuickMatchSearch : MonoBehaviour
 				msg [index++] = (byte)Globals.multPlayerModeTypeEnum.quickplay;
 				msg [index++] = (byte)(Globals.playerCount);
 				if (Globals.ArenaMode == Globals.ArenaModeEnum.SURVIVAL) {
-						msg [index++] = 0;
+						msg [index++] = (byte)MultiPlayerCommon.match_modes.MATCH_MODE_STOCK;
 						msg [index++] = (byte)Globals.stockCount;
 				} else if (Globals.ArenaMode == Globals.ArenaModeEnum.TIMED) {
-						msg [index++] = 1;
+						msg [index++] = (byte)MultiPlayerCommon.match_modes.MATCH_MODE_TIMED;
 						msg [index++] = (byte)Globals.arenaTime;
 				} else {
-						msg [index++] = 2;
+						msg [index++] = (byte)MultiPlayerCommon.match_modes.MATCH_MODE_ANY;
 				}
 
 				textObj = null;

@@ -176,8 +176,8 @@ public class FollowDisplayer : MonoBehaviour {
 		Vector3 oldDir = Quaternion.identity * oldQ * Vector3.forward;
 		Vector3 newDir = Quaternion.identity * followerBG.transform.rotation * Vector3.forward;
 		
-		float oldAngle = Mathf.Atan2 (oldDir.x, oldDir.y) * 57.29578f;
-		float newAngle = Mathf.Atan2 (newDir.x, newDir.y) * 57.29578f;
+		float oldAngle = Mathf.Atan2 (oldDir.x, oldDir.y) * Mathf.Rad2Deg;
+		float newAngle = Mathf.Atan2 (newDir.x, newDir.y) * Mathf.Rad2Deg;
 		
 		float offsetAngle = Mathf.DeltaAngle(oldAngle, newAngle);
 		
