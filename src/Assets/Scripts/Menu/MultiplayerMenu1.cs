@@ -66,15 +66,15 @@ public class MultiplayerMenu1 : MonoBehaviour
 	void UpdateSelectedMenuItem()
 	{
 		bool useMouse = false;
-		float hDir = InputWrapper.GetAxis(MenuGlobals.vertMoveAxis[0], ref useMouse);
-		float hDir2 = InputWrapper.GetAxis(MenuGlobals.moveAxis[0], ref useMouse);
+		float vDir = InputWrapper.GetAxis(MenuGlobals.vertMoveAxis[0], ref useMouse);
+		float hDir = InputWrapper.GetAxis(MenuGlobals.moveAxis[0], ref useMouse);
 		
-		if (Mathf.Abs(hDir2) > Mathf.Abs(hDir))
+		if (Mathf.Abs(hDir) > Mathf.Abs(vDir))
 		{
-			hDir = 0.0f;	
+			vDir = 0.0f;	
 		}
 		
-		if (!pressedV && hDir != 0)
+		if (!pressedV && vDir != 0)
 		{
 			Utility.PlaySFX(cursorAudio, 1.0f);
 				
@@ -83,7 +83,7 @@ public class MultiplayerMenu1 : MonoBehaviour
 			GameObject select = (menus[selectedIndex].transform.FindChild("Plane01")).gameObject;
 			select.renderer.material.color = origColor;
 			
-			if (hDir > 0)
+			if (vDir > 0)
 			{
 				selectedIndex++;	
 			}
@@ -105,7 +105,7 @@ public class MultiplayerMenu1 : MonoBehaviour
 			select.renderer.material.color = selectedColor;
 		}
 		
-		if (hDir == 0.0f)
+		if (vDir == 0.0f)
 		{
 			pressedV = false;
 		}		
