@@ -106,11 +106,7 @@ namespace UnityEngine
 				transform.GetChild(0).gameObject.DestroyNow();
 			transform.SetParentLocal(null);
 			foreach (Component c in components.ToArray())
-			{
-				if (c is MonoBehaviour)
-					((MonoBehaviour)c).SendOnDestroy();
-				c.destroyed = true;
-			}
+				c.DestroyNow();
 		}
 	}
 }

@@ -198,14 +198,9 @@ namespace UnityEngine
 
 		internal override void DestroyNow()
 		{
-			SendOnDestroy();
-			base.DestroyNow();
-		}
-
-		internal void SendOnDestroy()
-		{
 			if (started && !destroyed)
 				Host.Send(this, 3);
+			base.DestroyNow();
 		}
 
 		internal override void OnCopied()
